@@ -36,7 +36,7 @@ namespace BustAWall
 
             // Additive blending brightens overlapping particles. DrawOrder places this system
             // relative to the other drawable components.
-            spriteBlendMode = SpriteBlendMode.Additive;
+            spriteBlendMode = BlendState.Additive;
 
             DrawOrder = 200;
         }

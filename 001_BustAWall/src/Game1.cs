@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Media;
 using GameStateManagement;
 using PostProcessManagement;
@@ -169,7 +168,7 @@ namespace BustAWall
             base.Update(gameTime);
         }
 
-        protected override void OnExiting(Object sender, EventArgs args)
+        protected override void OnExiting(Object sender, ExitingEventArgs args)
         {
             base.OnExiting(sender, args);
         }

@@ -55,13 +55,10 @@ namespace BustAWall
         public bool Save(StorageContainer sc, PlayerIndex playerIndex)
         {
             string fn = Path.Combine(sc.Path, HighscoreComponent.NameFromPlayer(playerIndex) + FILE_NAME);
-            // Writes to FilePath, not to the per-player name built above; with no FilePath nothing
-            // is saved.
-            if (string.IsNullOrEmpty(this.FilePath)) return false;
-
+            // Writes the per-player file that Load reads.
             try
             {
-                using (FileStream fs = new FileStream(this.FilePath, FileMode.Create))
+                using (FileStream fs = new FileStream(fn, FileMode.Create))
                 {
                     XmlSerializer xs = new XmlSerializer(this.GetType());
                     xs.Serialize(fs, this);

@@ -15,7 +15,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 
 using PostProcessManagement;
@@ -99,7 +98,7 @@ namespace BustAWall.Screens
 		/// <summary>
 		/// A path to the Bust-A-Blocks project file to use for this game.
 		/// </summary>
-		public static string ProjectPath = StorageContainer.TitleLocation + @"\Levels\LevelData.bbp";
+		public static string ProjectPath = System.IO.Path.Combine( StorageContainer.TitleLocation, "Levels", "LevelData.bbp" );
 		/// <summary>
 		/// The level to start on when a new game begins.
 		/// </summary>
@@ -642,7 +641,7 @@ namespace BustAWall.Screens
 				_inputMode = InputMode.Digital;
 				direction = 1f;
 			}
-			else if( _inputMode == InputMode.None )
+			else if( _inputMode == InputMode.Analogue )
 			{
 				// Use this option for alternative paddle movement
 				if( _playerOptions.AnalogueMode == GameOptions.AnalogueModes[1] )
@@ -841,7 +840,7 @@ namespace BustAWall.Screens
 		/// runs a specified event when all components are dead.
 		/// </summary>
 		/// <param name="eventHandler">The event to run when all components are dead.</param>
-		private void WaitForLastComponent( EventHandler eventHandler )
+		private void WaitForLastComponent( EventHandler<EventArgs> eventHandler )
 		{
 			// When no popups are left, the handler runs at once; otherwise it is attached to the
 			// popup with the lowest Amount and runs when that popup's Enabled changes.
@@ -1301,17 +1300,17 @@ namespace BustAWall.Screens
 		{
 			GraphicsDevice device = this.ScreenManager.GraphicsDevice;
 			// The render target is created at the display mode format and full background size;
-			// GetTexture keeps the drawn result as _backTex.
-			RenderTarget2D backScreen = new RenderTarget2D( device, BackgroundRect.Width, BackgroundRect.Height, 1, device.DisplayMode.Format );
-			device.SetRenderTarget( 0, backScreen );
+			// the target itself keeps the drawn result as _backTex.
+			RenderTarget2D backScreen = new RenderTarget2D( device, BackgroundRect.Width, BackgroundRect.Height, false, device.DisplayMode.Format, DepthFormat.None );
+			device.SetRenderTarget( backScreen );
 
 			SpriteBatch sb = this.ScreenManager.SpriteBatch;
 			sb.Begin();
 			DrawBackground( sb );
 			sb.End();
 
-			device.SetRenderTarget( 0, null );
-			this._backTex = backScreen.GetTexture();       // texture to use in sprite batch
+			device.SetRenderTarget( null );
+			this._backTex = backScreen;       // texture to use in sprite batch
 		}
 
 		/// <summary>

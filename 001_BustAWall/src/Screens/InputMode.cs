@@ -7,5 +7,6 @@ namespace BustAWall.Screens
     {
         Analogue,
         Digital,
+        None,
     }
 }
