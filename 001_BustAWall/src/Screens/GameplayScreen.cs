@@ -485,11 +485,11 @@ namespace BustAWall.Screens
 		{
 			_spritePaddle.Location = new Vector2(
 				PlayableRect.Center.X - _spritePaddle.TextureRect.Width / 2,
-				this.PlayableRect.Bottom - 50
+				PlayableRect.Bottom - 50
 				);
 
 			_spriteBall.Location = new Vector2(
-				this.PlayableRect.Center.X - _spriteBall.TextureRect.Width / 2,
+				PlayableRect.Center.X - _spriteBall.TextureRect.Width / 2,
 				_spritePaddle.Location.Y - _spriteBall.TextureRect.Height
 				);
 
@@ -646,8 +646,8 @@ namespace BustAWall.Screens
 				// Use this option for alternative paddle movement
 				if( _playerOptions.AnalogueMode == GameOptions.AnalogueModes[1] )
 				{
-					var halfW = this.PlayableRect.Width / 2;
-					var xMid = this.PlayableRect.X + halfW;
+					var halfW = PlayableRect.Width / 2;
+					var xMid = PlayableRect.X + halfW;
 					var halfP = this._spritePaddle.TextureRect.Width / 2;
 
 					// Absolute mode maps a stick value from -1 to 1 across the playable width,
@@ -662,15 +662,15 @@ namespace BustAWall.Screens
 			paddleLocation.X += (float)( speed * direction * delta );
 			// Clamping keeps the whole paddle inside PlayableRect, so its X range runs from Left
 			// to Right minus the paddle width.
-			if( paddleLocation.X < this.PlayableRect.Left )
+			if( paddleLocation.X < PlayableRect.Left )
 			{
-				Rectangle rect = this.PlayableRect;
+				Rectangle rect = PlayableRect;
 				paddleLocation.X = rect.Left;
 			}
 			else
-				if( paddleLocation.X > this.PlayableRect.Right - _spritePaddle.TextureRect.Width )
+				if( paddleLocation.X > PlayableRect.Right - _spritePaddle.TextureRect.Width )
 			{
-				paddleLocation.X = this.PlayableRect.Right - _spritePaddle.TextureRect.Width;
+				paddleLocation.X = PlayableRect.Right - _spritePaddle.TextureRect.Width;
 			}
 			_spritePaddle.Location = paddleLocation;
 
