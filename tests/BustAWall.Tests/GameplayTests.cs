@@ -1,0 +1,108 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using BustAWall.Screens;
+using GameStateManagement;
+using HighScoreManagement;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace BustAWall.Tests
+{
+    /// <summary>
+    /// Play: the paddle under the stick, and the score kept on leaving.
+    /// </summary>
+    [Collection("Game")]
+    public class GameplayTests
+    {
+        private readonly GameFixture _game;
+
+        public GameplayTests(GameFixture game)
+        {
+            _game = game;
+        }
+
+        private GameplayScreen StartGame(string controlMode)
+        {
+            GameplayScreen gameplay = new GameplayScreen(new GameOptions { AnalogueMode = controlMode });
+            _game.Show(gameplay);
+            return gameplay;
+        }
+
+        /// <summary>
+        /// Hands the screen one frame of input of its own, as the manager does for the top screen.
+        /// </summary>
+        private void Input(GameplayScreen gameplay, GamePadState pad, params Keys[] keys)
+        {
+            InputState input = new InputState();
+            input.CurrentGamePadStates[0] = pad;
+            input.CurrentKeyboardStates[0] = new KeyboardState(keys);
+            _game.Run(() => gameplay.HandleInput(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.1)), input));
+        }
+
+        private float PaddleX(GameplayScreen gameplay)
+        {
+            object paddle = typeof(GameplayScreen).GetField("_spritePaddle", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(gameplay);
+            return ((PaddleSprite)paddle).Location.X;
+        }
+
+        private static GamePadState Stick(float x)
+        {
+            return new GamePadState(new Vector2(x, 0), Vector2.Zero, 0, 0, new Buttons[0]);
+        }
+
+        [Fact]
+        public void TheStickMovesThePaddleInBothControlModes()
+        {
+            GameplayScreen normal = StartGame("Normal");
+            float start = PaddleX(normal);
+            Input(normal, Stick(1));
+            Assert.InRange(PaddleX(normal) - start, 40, 50);
+
+            GameplayScreen advanced = StartGame("Advanced");
+            Input(advanced, Stick(0.5f));
+            Assert.Equal(480 - 49 + 0.5f * (400 - 49), PaddleX(advanced));
+        }
+
+        [Fact]
+        public void LeavingAFullGameKeepsTheScoreInBothTables()
+        {
+            Guide.SimulateTrialMode = false;
+            try
+            {
+                GameplayScreen gameplay = StartGame("Normal");
+                _game.Run(() => gameplay.Score = 4321);
+                Input(gameplay, default(GamePadState), Keys.Escape);
+                _game.Step();
+                Assert.Equal("Game Paused", ((MessageBoxScreen)_game.Top).Title);
+                _game.Press(Keys.Enter);
+                _game.Press(Keys.Enter);
+                _game.Settle();
+                Assert.Equal("Congratulations!!", ((MessageBoxScreen)_game.Top).Title);
+                _game.Press(Keys.Enter);
+                _game.Settle();
+
+                MainMenuScreen menu = Assert.IsType<MainMenuScreen>(_game.Top);
+                _game.Run(() => menu.SelectedEntry = menu.MenuEntries.FindIndex(e => e.Text == "High Scores..."));
+                _game.Press(Keys.Enter);
+                _game.Settle();
+                Assert.IsType<HighScoreScreen>(_game.Top);
+                _game.Press(Keys.Enter);
+                _game.Settle();
+                Assert.EndsWith("'s High Score Records", ((ColumnBoxScreen)_game.Top).Title);
+
+                Highscore[] scores = new Highscore[10];
+                int count = HighscoreComponent.Global.GetHighscores(scores, PlayerIndex.One);
+                Assert.Contains(scores.Take(count), s => s.Score == 4321 && s.Message == "Normal");
+                count = HighscoreComponent.Global.GetHighscores(scores);
+                Assert.Contains(scores.Take(count), s => s.Score == 4321);
+            }
+            finally
+            {
+                Guide.SimulateTrialMode = true;
+            }
+        }
+    }
+}
