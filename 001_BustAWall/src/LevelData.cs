@@ -37,11 +37,6 @@ namespace BustAWall
         public LevelData(string line)
         {
             string[] fields = line.TrimEnd('|').Split('|');
-            if (fields.Length < 2 || (fields.Length - 2) % 4 != 0)
-            {
-                throw new FormatException("Bad level line: " + line);
-            }
-
             BrickWidth = int.Parse(fields[0]);
             BrickHeight = int.Parse(fields[1]);
             Bricks = new List<Brick>();
