@@ -110,7 +110,7 @@ namespace BustAWall.Tests
         }
 
         /// <summary>
-        /// Steps until the screens stop changing (transitions done), at most a few seconds.
+        /// Steps the screens for this long, in frames of 0.1 s, so transitions can finish.
         /// </summary>
         public void Settle(double seconds = 1.5)
         {
@@ -118,6 +118,18 @@ namespace BustAWall.Tests
             {
                 Step(0.1);
             }
+        }
+
+        /// <summary>
+        /// Selects the menu entry with this text and lets the screens settle.
+        /// </summary>
+        public void Choose(MenuScreen menu, string text)
+        {
+            int index = menu.MenuEntries.FindIndex(e => e.Text == text);
+            Assert.True(index >= 0, text);
+            Run(() => menu.SelectedEntry = index);
+            Press(Keys.Enter);
+            Settle();
         }
 
         /// <summary>

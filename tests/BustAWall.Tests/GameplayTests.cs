@@ -85,9 +85,7 @@ namespace BustAWall.Tests
                 _game.Settle();
 
                 MainMenuScreen menu = Assert.IsType<MainMenuScreen>(_game.Top);
-                _game.Run(() => menu.SelectedEntry = menu.MenuEntries.FindIndex(e => e.Text == "High Scores..."));
-                _game.Press(Keys.Enter);
-                _game.Settle();
+                _game.Choose(menu, "High Scores...");
                 Assert.IsType<HighScoreScreen>(_game.Top);
                 _game.Press(Keys.Enter);
                 _game.Settle();

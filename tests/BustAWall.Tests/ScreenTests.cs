@@ -30,15 +30,6 @@ namespace BustAWall.Tests
             return menu;
         }
 
-        private void Choose(MenuScreen menu, string text)
-        {
-            int index = menu.MenuEntries.FindIndex(e => e.Text == text);
-            Assert.True(index >= 0, text);
-            _game.Run(() => menu.SelectedEntry = index);
-            _game.Press(Keys.Enter);
-            _game.Settle();
-        }
-
         [Fact]
         public void SelectOnTheTitleScreenLeadsToTheMenuAndTheTrialNag()
         {
@@ -66,11 +57,11 @@ namespace BustAWall.Tests
             foreach (string entry in new[] { "Invite Friend...", "Show Players..." })
             {
                 MainMenuScreen menu = ShowMainMenu();
-                Choose(menu, entry);
+                _game.Choose(menu, entry);
                 Assert.Equal(name + " is Not allowed", ((MessageBoxScreen)_game.Top).Title);
             }
 
-            Choose(ShowMainMenu(), "Unlock Full Version...");
+            _game.Choose(ShowMainMenu(), "Unlock Full Version...");
             Assert.IsType<NagScreen>(_game.Top);
             _game.Press(Keys.Enter);
             _game.Settle();
@@ -80,7 +71,7 @@ namespace BustAWall.Tests
         [Fact]
         public void StartGameHandsOverThroughTheLoadingScreen()
         {
-            Choose(ShowMainMenu(), "Start Game...");
+            _game.Choose(ShowMainMenu(), "Start Game...");
             OptionsScreen options = Assert.IsType<OptionsScreen>(_game.Top);
             Assert.Equal("Start Now!", options.SelectedMenuEntry.Text);
 
