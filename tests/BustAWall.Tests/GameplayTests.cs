@@ -12,7 +12,8 @@ using Xunit;
 namespace BustAWall.Tests
 {
     /// <summary>
-    /// Play: the paddle under the stick, and the score kept on leaving.
+    /// Play: the paddle under the stick, starting over after the last continue, and the score kept
+    /// on leaving.
     /// </summary>
     [Collection("Game")]
     public class GameplayTests
@@ -64,6 +65,39 @@ namespace BustAWall.Tests
             GameplayScreen advanced = StartGame("Advanced");
             Input(advanced, Stick(0.5f));
             Assert.Equal(480 - 49 + 0.5f * (400 - 49), PaddleX(advanced));
+        }
+
+        /// <summary>
+        /// The title of the topmost message box that is not closing, or null under another screen.
+        /// </summary>
+        private string TopBox()
+        {
+            return _game.Run(() => (_game.Screens.GetScreens().LastOrDefault(s => !s.IsExiting) as MessageBoxScreen)?.Title);
+        }
+
+        [Fact]
+        public void StartingOverAfterTheLastContinueRaisesTheFirstStageAgain()
+        {
+            GameplayScreen gameplay = StartGame("Normal");
+            BallSprite ball = (BallSprite)typeof(GameplayScreen).GetField("_spriteBall", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(gameplay);
+            _game.Settle();
+
+            // The ball is lost on the last life twice: the first game over spends the continue,
+            // the second starts the game over.
+            foreach (string title in new[] { "Game Over - Continue?", "Game Over" })
+            {
+                _game.Run(() => { gameplay.Lives = 1; ball.SetLocation(100, 700); });
+                string top;
+                for (int i = 0; i < 20 && (top = TopBox()) != title; i++)
+                {
+                    _game.Press(top == "Congratulations!!" ? Keys.Escape : Keys.Enter);
+                }
+                _game.Press(Keys.Enter);
+            }
+            _game.Settle();
+
+            Assert.Equal("Stage: 1", TopBox());
+            Assert.Equal(1, gameplay.Continues);
         }
 
         [Fact]

@@ -15,8 +15,8 @@ namespace BustAWall.Screens
         public override void LoadContent()
         {
             // A separate ContentManager loads the picture, so it can be unloaded apart from the
-            // game's shared content.
-            ContentManager c = new ContentManager(ScreenManager.Game.Services);
+            // game's shared content when the screen goes.
+            ContentManager c = _content = new ContentManager(ScreenManager.Game.Services);
             c.RootDirectory = ScreenManager.Game.Content.RootDirectory;
             _pic = c.Load<Texture2D>("Textures\\ControlScheme");
 
@@ -43,7 +43,14 @@ namespace BustAWall.Screens
             sb.End();
         }
 
+        public override void UnloadContent()
+        {
+            _content.Unload();
+            base.UnloadContent();
+        }
+
         private Texture2D _pic;
+        private ContentManager _content;
 
         public ControlScreen()
             : base("Controls", string.Empty, MessageBoxButton.OkayAndCancel, TimeSpan.Zero)

@@ -423,9 +423,10 @@ namespace BustAWall.Screens
 		/// </summary>
 		protected void InitializeGame()
 		{
-			// Resetting _stage before setting Level makes a restarted game raise the stage message
-			// and its continue again.
+			// Resetting _stage before setting Level, and _gameInitialized, makes a restarted game
+			// raise the Get Ready and stage messages and its continue again.
 			_stage = -1;
+			_gameInitialized = false;
 			this.Level = InitialLevel;
 			this.Continues = INITIAL_CONTINUES;
 			// Continues is set before ContinueGame, but Update later adds one for the first stage,
