@@ -730,11 +730,11 @@ namespace BustAWall.Screens
 			MainMenuScreen menu = ScreenManager.Game.Services.GetService( typeof( MainMenuScreen ) )
 				as MainMenuScreen;
 
-			BackgroundScreen bmg = ScreenManager.Game.Services.GetService( typeof( BackgroundScreen ) )
+			BackgroundScreen backScreen = ScreenManager.Game.Services.GetService( typeof( BackgroundScreen ) )
 				as BackgroundScreen;
 
 			// The background screen is added first so the menu is layered over it.
-			ScreenManager.AddScreen( bmg, null );
+			ScreenManager.AddScreen( backScreen, null );
 			ScreenManager.AddScreen( menu, ControllingPlayer );
 			ExitScreen();
 		}
@@ -856,7 +856,7 @@ namespace BustAWall.Screens
 
 
 		/// <summary>
-		/// Processes destruction of ball / subtração de vida
+		/// Processes destruction of ball and the loss of a life
 		/// </summary>
 		private void ProcessOutOfBounds( object sender, EventArgs args )
 		{
@@ -1088,7 +1088,7 @@ namespace BustAWall.Screens
 			Vector2 velocity = _spriteBall.Movement;
 
 			// define rectangles - will use these over and over
-			Rectangle ballRect = new Rectangle(
+			Rectangle brickRect = new Rectangle(
 				0, 0,
 				this._levelData.BrickWidth,
 				this._levelData.BrickHeight
@@ -1104,13 +1104,13 @@ namespace BustAWall.Screens
 			{
 				// The brick rectangle is reused across the loop with only its position changed,
 				// avoiding a new allocation per brick.
-				ballRect.X = (int)sprite.Location.X;
-				ballRect.Y = (int)sprite.Location.Y;
+				brickRect.X = (int)sprite.Location.X;
+				brickRect.Y = (int)sprite.Location.Y;
 
 				bool intersects = false;
 				if( sprite.Active )
 				{
-					ballDest.Intersects( ref ballRect, out intersects );
+					ballDest.Intersects( ref brickRect, out intersects );
 				}
 
 				if( intersects )
@@ -1160,8 +1160,8 @@ namespace BustAWall.Screens
 					// vertical centre.
 					if( !( left1 != null && left1.Active ) && ballCenter.X < left ) dir = Direction.Left; // side left
 					else if( !( right1 != null && right1.Active ) && ballCenter.X > right ) dir = Direction.Right; // side right
-					else if( !( above != null && above.Active ) && ballCenter.Y < ballRect.Center.Y ) dir = Direction.Up; // top
-					else if( !( below != null && below.Active ) && ballCenter.Y > ballRect.Center.Y ) dir = Direction.Down; // bottom
+					else if( !( above != null && above.Active ) && ballCenter.Y < brickRect.Center.Y ) dir = Direction.Up; // top
+					else if( !( below != null && below.Active ) && ballCenter.Y > brickRect.Center.Y ) dir = Direction.Down; // bottom
 					else
 					{
 						// Fallback when the ball centre is inside the brick's span: each open side
@@ -1173,10 +1173,10 @@ namespace BustAWall.Screens
 						if( above == null || !above.Active ) allowed |= Direction.Up;
 						if( below == null || !below.Active ) allowed |= Direction.Down;
 
-						if( ( allowed & Direction.Left ) > 0 && ballCenter.X < ballRect.Center.X ) dir = Direction.Left; // side left
-						if( ( allowed & Direction.Right ) > 0 && ballCenter.X > ballRect.Center.X ) dir = Direction.Right; // side right
-						if( ( allowed & Direction.Up ) > 0 && ballCenter.Y < ballRect.Center.Y ) dir = Direction.Up; // top
-						if( ( allowed & Direction.Down ) > 0 && ballCenter.Y > ballRect.Center.Y ) dir = Direction.Down; // bottom
+						if( ( allowed & Direction.Left ) > 0 && ballCenter.X < brickRect.Center.X ) dir = Direction.Left; // side left
+						if( ( allowed & Direction.Right ) > 0 && ballCenter.X > brickRect.Center.X ) dir = Direction.Right; // side right
+						if( ( allowed & Direction.Up ) > 0 && ballCenter.Y < brickRect.Center.Y ) dir = Direction.Up; // top
+						if( ( allowed & Direction.Down ) > 0 && ballCenter.Y > brickRect.Center.Y ) dir = Direction.Down; // bottom
 					}
 
 					// A side bounce forces horizontal speed to at least half the ball width, so a
@@ -1218,7 +1218,7 @@ namespace BustAWall.Screens
 						}
 						else
 						{
-							Vector2 center = new Vector2( ballRect.Center.X, ballRect.Center.Y );
+							Vector2 center = new Vector2( brickRect.Center.X, brickRect.Center.Y );
 							Vector2 popEnd = new Vector2(
 								ProfilePosition.Left + _spritePaddle.TextureRect.Width / 2,
 								ProfilePosition.Bottom - 20 );

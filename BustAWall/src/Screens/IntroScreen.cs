@@ -118,13 +118,13 @@ namespace BustAWall.Screens
             spriteBatch.Begin();
 
             // The text is centred 80 px below the middle of the title-safe area.
-            Vector2 _textPosition = new Vector2(titleSafeArea.Center.X, titleSafeArea.Center.Y + 80);
+            Vector2 textPosition = new Vector2(titleSafeArea.Center.X, titleSafeArea.Center.Y + 80);
 
             Vector2 origin = _textSize / 2f;
             _scale.X = _textScale;
             _scale.Y = _textScale;
 
-            TextManager.DrawBorderText(spriteBatch, font, _message, _textPosition, Color.Yellow, Color.Black, 4f, 0f, origin, _scale, SpriteEffects.None, 1.0f, 0.9f);
+            TextManager.DrawBorderText(spriteBatch, font, _message, textPosition, Color.Yellow, Color.Black, 4f, 0f, origin, _scale, SpriteEffects.None, 1.0f, 0.9f);
 
             spriteBatch.End();
         }
