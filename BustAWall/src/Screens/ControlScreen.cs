@@ -16,9 +16,9 @@ namespace BustAWall.Screens
         {
             // A separate ContentManager loads the picture, so it can be unloaded apart from the
             // game's shared content when the screen goes.
-            ContentManager c = _content = new ContentManager(ScreenManager.Game.Services);
-            c.RootDirectory = ScreenManager.Game.Content.RootDirectory;
-            _pic = c.Load<Texture2D>("Textures\\ControlScheme");
+            _content = new ContentManager(ScreenManager.Game.Services);
+            _content.RootDirectory = ScreenManager.Game.Content.RootDirectory;
+            _pic = _content.Load<Texture2D>("Textures\\ControlScheme");
 
             this.Font = ScreenManager.Game.Content.Load<SpriteFont>("Fonts\\MainNormal");
             this.Padding = new Vector2(50, 5);

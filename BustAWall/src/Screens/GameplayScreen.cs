@@ -583,10 +583,8 @@ namespace BustAWall.Screens
 			double delta = gameTime.ElapsedGameTime.TotalSeconds;
 
 			GamePadState currentGamePadState = input.CurrentGamePadStates[ (int)ControllingPlayer ];
-			GamePadState lastGamePadState = input.LastGamePadStates[ (int)ControllingPlayer ];
 
 			KeyboardState currentKeyboardState = input.CurrentKeyboardStates[ (int)ControllingPlayer ];
-			KeyboardState lastKeyboardState = input.LastKeyboardStates[ (int)ControllingPlayer ];
 
 			if( !currentGamePadState.IsConnected )
 			{
@@ -665,8 +663,7 @@ namespace BustAWall.Screens
 			// to Right minus the paddle width.
 			if( paddleLocation.X < PlayableRect.Left )
 			{
-				Rectangle rect = PlayableRect;
-				paddleLocation.X = rect.Left;
+				paddleLocation.X = PlayableRect.Left;
 			}
 			else
 				if( paddleLocation.X > PlayableRect.Right - _spritePaddle.TextureRect.Width )
@@ -1046,7 +1043,7 @@ namespace BustAWall.Screens
 				// The ball speeds up by 10% on each paddle hit, and Math.Max on negatives caps the
 				// upward speed at _currentMaxBallVelocity. Example: 400 becomes -440, then is
 				// clamped to -435 in stage 2.
-				float y = (float)Math.Max( -PAD_SPEEDUP * _spriteBall.Movement.Y, -_currentMaxBallVelocity );
+				float y = Math.Max( -PAD_SPEEDUP * _spriteBall.Movement.Y, -_currentMaxBallVelocity );
 				_spriteBall.SetMovement( x, y );
 
 				AudioComponent.SoundBank.PlayCue( "PaddleHit" );
@@ -1061,11 +1058,10 @@ namespace BustAWall.Screens
 		/// </summary>
 		private Brick FindBrickAtPosition( int x, int y )
 		{
-			Brick brick = this._bricks.Cast<BrickSprite>()
+			return this._bricks
 				.Where( b => b.Brick.X == x && b.Brick.Y == y )
 				.Select( b => b.Brick )
 				.FirstOrDefault();
-			return brick;
 		}
 
 		/// <summary>
@@ -1085,7 +1081,6 @@ namespace BustAWall.Screens
 			float y = _spriteBall.Movement.Y;
 			float lx = _spriteBall.Location.X;
 			float ly = _spriteBall.Location.Y;
-			Vector2 velocity = _spriteBall.Movement;
 
 			// define rectangles - will use these over and over
 			Rectangle brickRect = new Rectangle(
@@ -1141,7 +1136,7 @@ namespace BustAWall.Screens
 					 */
 					float ballWidth = _spriteBall.TextureRect.Width;
 					float ballHeight = _spriteBall.TextureRect.Height;
-					float right, left, top, bottom, width, height;
+					float right, left, top, bottom, width;
 					left = sprite.Location.X;
 					top = sprite.Location.Y;
 					bottom = top + this._levelData.BrickHeight;
@@ -1284,7 +1279,7 @@ namespace BustAWall.Screens
 			DrawBricks( sb );
 			DrawPaddle( sb );
 			DrawBall( sb );
-			DrawProfile( sb, this._gamer as SignedInGamer );
+			DrawProfile( sb, this._gamer );
 			DrawHud( sb, HudRect.Left, HudRect.Top, Color.White );
 
 			foreach( DrawableGameComponent comp in this._components ) comp.Draw( gameTime );

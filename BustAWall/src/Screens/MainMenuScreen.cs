@@ -236,7 +236,7 @@ namespace BustAWall.Screens
             string message = "Sorry you need to be\nsigned in and have\ncommunication privileges\nto access this feature.";
 
             // The title names the player so it is clear which controller lacks the privilege.
-            this.ScreenManager.AddScreen(new MessageBoxScreen("" + HighscoreComponent.NameFromPlayer(playerIndex) + " is Not allowed", message), playerIndex);
+            this.ScreenManager.AddScreen(new MessageBoxScreen(HighscoreComponent.NameFromPlayer(playerIndex) + " is Not allowed", message), playerIndex);
         }
 
         private void ShowHighScores(PlayerIndex playerIndex)

@@ -25,7 +25,7 @@ namespace BustAWall.Screens
             {
                 string message = "You must be signed into XBOX Live\nwith purchase privileges\nto unlock this game.";
                 var message_screen = new MessageBoxScreen(
-                    "" + HighscoreComponent.NameFromPlayer(e.PlayerIndex) + " is Not Allowed",
+                    HighscoreComponent.NameFromPlayer(e.PlayerIndex) + " is Not Allowed",
                     message, MessageBoxButton.AcceptOnly, TimeSpan.Zero);
                 message_screen.IsPopup = false;
                 // Cancelling the explanation also cancels this nag screen, so both close together.
