@@ -116,8 +116,8 @@ namespace BustAWall
 
         private void InitScreen()
         {
-            graphics.PreferredBackBufferWidth = 1280;
-            graphics.PreferredBackBufferHeight = 720;
+            graphics.PreferredBackBufferWidth = GameProperties.SCREEN_WIDTH;
+            graphics.PreferredBackBufferHeight = GameProperties.SCREEN_HEIGHT;
             graphics.PreferMultiSampling = false;
 
             graphics.IsFullScreen = true;

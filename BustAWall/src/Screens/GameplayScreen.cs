@@ -1432,11 +1432,11 @@ namespace BustAWall.Screens
 		/// <summary>
 		/// Background rectangle in master texture
 		/// </summary>
-		public static readonly Rectangle BackgroundRect = new Rectangle( 0, 0, 1280, 720 );
+		public static readonly Rectangle BackgroundRect = new Rectangle( GameProperties.SCREEN_LEFT, GameProperties.SCREEN_TOP, GameProperties.SCREEN_WIDTH, GameProperties.SCREEN_HEIGHT );
 		/// <summary>
 		/// Ball, paddle and bricks are all contained within this boundary
 		/// </summary>
-		public static readonly Rectangle PlayableRect = new Rectangle( 80, 80, 800, 600 );
+		public static readonly Rectangle PlayableRect = new Rectangle( GameProperties.GAME_LEFT, GameProperties.GAME_TOP, GameProperties.GAME_WIDTH, GameProperties.GAME_HEIGHT );
 		/// <summary>
 		/// Where text that tracks levels and scores are shown
 		/// </summary>
